@@ -66,7 +66,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         /// in a <see cref="PropertyValidator{TI,TP}"/>.
         /// </summary>
         /// <returns>An IObjectValidationResult containing a null reference error.</returns>
-        protected IObjectValidationResult ReturnIsNullError()
+        protected ObjectValidationResult ReturnIsNullError()
         {
             ObjectValidationResult entAdp = new ObjectValidationResult
             {

@@ -5,7 +5,6 @@ using torneTec.Veos.Components.ValidationController.Enums;
 using torneTec.Veos.Components.ValidationController.Interfaces;
 using torneTec.Veos.Components.ValidationController.Internal.ValidationResults;
 using torneTec.Veos.Components.ValidationController.Properties;
-using torneTec.Veos.Components.ValidationController.Validators;
 using torneTec.Veos.Libraries.DataModel;
 
 namespace torneTec.Veos.Components.ValidationController.Internal.Validators.BaseValidators

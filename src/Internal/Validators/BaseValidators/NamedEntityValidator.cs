@@ -17,6 +17,40 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
     internal abstract class NamedEntityValidator<T> : BaseValidator<T>, INamedEntityValidator<T>
         where T : INamedSimulationEntity
     {
+        /// <summary>
+        /// Validates the name of the given <paramref name="namedEntity"/>.
+        /// </summary>
+        /// <param name="namedEntity">Entity with name.</param>
+        /// <param name="phase">Validation phase.</param>
+        /// <returns>Validation result.</returns>
+        public override ObjectValidationResult ValidateProperties(T namedEntity, ValidationPhasesEnum phase)
+        {
+            ObjectValidationResult result = new ObjectValidationResult
+            {
+                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(namedEntity, typeof(T)),
+                Id = namedEntity.Id.ToString(),
+            };
+
+            result.AddResult(this.ValidateName(namedEntity));
+
+            return result;
+        }
+
+        /// <summary>
+        /// A named entity has no children of its own.
+        /// </summary>
+        /// <param name="namedEntity">Entity with name.</param>
+        /// <param name="phase">Validation phase.</param>
+        /// <returns>Validation result without children.</returns>
+        public override ObjectValidationResult ValidateChildren(T namedEntity, ValidationPhasesEnum phase)
+        {
+            return new ObjectValidationResult
+            {
+                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(namedEntity, typeof(T)),
+                Id = namedEntity.Id.ToString(),
+            };
+        }
+
         /// <inheritdoc/>
         public virtual IValidationResult ValidateName(T namedEntity)
         {

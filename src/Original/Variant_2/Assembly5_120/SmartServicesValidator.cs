@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using torneTec.Veos.Core;
 using torneTec.Veos.Components.ValidationController.Internal.ValidationResults;
 using torneTec.Veos.Components.ValidationController.Interfaces;
 using torneTec.Veos.Components.ValidationController.Interfaces.Validators;

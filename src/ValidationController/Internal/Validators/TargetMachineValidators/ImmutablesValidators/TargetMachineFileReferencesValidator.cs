@@ -2,7 +2,6 @@ using torneTec.Veos.Components.ValidationController.Interfaces;
 using torneTec.Veos.Components.ValidationController.Interfaces.Validators.BaseValidators;
 using torneTec.Veos.Libraries.DataModel;
 using torneTec.Veos.Components.ValidationController.Enums;
-using torneTec.Veos.Components.ValidationController.Internal.BaseClasses;
 using torneTec.Veos.Components.ValidationController.Internal.ValidationResults;
 using torneTec.Veos.Components.ValidationController.Internal.Validators.BaseValidators;
 using torneTec.Veos.Components.ValidationController.Internal.Validators.ApplicationProcessValidators.ImmutablesValidators;

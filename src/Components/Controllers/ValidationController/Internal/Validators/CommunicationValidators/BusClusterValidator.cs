@@ -121,14 +121,14 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
 
         private IValidationResult ValidateBusChannelUniqueNames(IBusCluster busCluster)
         {
-            return CollectionUniquePropertyValidator<IBusChannel>.Instance.Validate(busCluster.Channels,
+            return CollectionUniquePropertyValidator<IBusChannel>.Instance.Validate<IBusCluster>(busCluster.Channels,
                                                                                     o => o.Name.Trim(),
                                                                                     nameof(IBusChannel.Name));
         }
 
         private IValidationResult ValidateBusClusterUniqueNames(IBusCluster busCluster, string newName)
         {
-            return CollectionUniquePropertyValidator<IBusCluster>.Instance.Validate(busCluster.Parent.BusClusters,
+            return CollectionUniquePropertyValidator<IBusCluster>.Instance.Validate<IExecutableApplication>(busCluster.Parent.BusClusters,
                                                                                      o => o == busCluster ? newName.Trim() : o.Name.Trim(),
                                                                                      nameof(IBusCluster.Name));
         }

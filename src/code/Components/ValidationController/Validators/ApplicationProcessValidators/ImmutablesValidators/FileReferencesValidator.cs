@@ -4,7 +4,6 @@ using torneTec.Veos.Components.ValidationController.Enums;
 using torneTec.Veos.Components.ValidationController.Interfaces;
 using torneTec.Veos.Components.ValidationController.Internal.ValidationResults;
 using torneTec.Veos.Components.ValidationController.Internal.Validators.BaseValidators;
-using torneTec.Veos.Components.ValidationController.Internal.Validators.RootValidators;
 using torneTec.Veos.Libraries.DataModel;
 using torneTec.Veos.Libraries.VeosCore.FileVerification;
 using System;

@@ -75,7 +75,7 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
 
     private IValidationResult ValidateBusConnectorUniqueNames(IBusConnectorContainer vpu)
     {
-        return CollectionUniquePropertyValidator<IBusConnector>.Instance.Validate(
+        return CollectionUniquePropertyValidator<IBusConnector>.Instance.Validate<T>(
             vpu.BusConnectors, o => o.Name, "Name");
     }
 
@@ -123,7 +123,7 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
 
     private IValidationResult ValidateBusConnectorsUniqueHandleId(IBusConnectorContainer vpu)
     {
-        return CollectionUniquePropertyValidator<IBusConnector>.Instance.Validate(
+        return CollectionUniquePropertyValidator<IBusConnector>.Instance.Validate<T>(
             vpu.BusConnectors,
             o => o.HandleId + ", " + o.Protocol,
             "Handle Id");

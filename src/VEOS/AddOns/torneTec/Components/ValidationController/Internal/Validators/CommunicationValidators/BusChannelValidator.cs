@@ -116,7 +116,7 @@ internal class BusChannelValidator : NamedEntityValidator<IBusChannel>, IBusChan
 
     private IValidationResult ValidateBusChannelUniqueNames(IBusChannel busChannel, string newName)
     {
-        return CollectionUniquePropertyValidator<IBusChannel>.Instance.Validate(busChannel.Parent.Channels,
+        return CollectionUniquePropertyValidator<IBusChannel>.Instance.Validate<IBusCluster>(busChannel.Parent.Channels,
             o => o == busChannel ? newName.Trim() : o.Name.Trim(),
             "Name");
     }

@@ -1,0 +1,10 @@
+// Stand-in for the data model of the tool this component runs in.
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public enum ConnectionType
+    {
+        Disconnected,
+        Connected,
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the data model of the tool this component runs in.
+using System.Collections.Generic;
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface IBusConnectorContainer
+    {
+        IList<IBusConnector> BusConnectors { get; }
+    }
+}

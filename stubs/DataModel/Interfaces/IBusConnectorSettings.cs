@@ -1,0 +1,11 @@
+// Stand-in for the data model of the tool this component runs in.
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface IBusConnectorSettings
+    {
+        IBusConnector Parent { get; }
+
+        ulong DefaultBaudRate { get; }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the data model of the tool this component runs in.
+using System.Collections.Generic;
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface ISignalContainer : INamedSimulationEntity
+    {
+        IList<IInSignal> InSignals { get; }
+
+        IList<IOutSignal> OutSignals { get; }
+
+        IApplicationProcess ParentProcess { get; }
+    }
+}

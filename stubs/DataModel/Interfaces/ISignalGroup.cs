@@ -1,0 +1,8 @@
+// Stand-in for the data model of the tool this component runs in.
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface ISignalGroup : ISignalContainer
+    {
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the data model of the tool this component runs in.
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface ITargetMachine : IVpu, IBusConnectorContainer
+    {
+        ITargetMachineFileReferences FileReferences { get; }
+
+        int NumberOfCpuCores { get; }
+
+        IHypervisorConnectionSettings HypervisorConnectionSettings { get; }
+    }
+}

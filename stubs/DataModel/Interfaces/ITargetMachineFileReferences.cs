@@ -1,0 +1,12 @@
+// Stand-in for the data model of the tool this component runs in.
+using System.Collections.Generic;
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public interface ITargetMachineFileReferences : ISimulationObject
+    {
+        ITargetMachine Parent { get; }
+
+        IList<IFileReference> MachineApplicationFiles { get; }
+    }
+}

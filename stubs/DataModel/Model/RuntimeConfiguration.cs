@@ -1,0 +1,9 @@
+// Stand-in for the data model of the tool this component runs in.
+
+namespace torneTec.Veos.Libraries.DataModel
+{
+    public class RuntimeConfiguration : IRuntimeConfiguration
+    {
+        public bool UseInitialValuesConfiguredInVeos { get; set; }
+    }
+}

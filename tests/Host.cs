@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using torneTec.Veos.Components;
+using torneTec.Veos.Components.ApplicationCoreServices.CryptographyService;
+using torneTec.Veos.Components.ValidationController.Interfaces;
+using torneTec.Veos.Libraries.DataModel;
+using Xunit;
+
+// The validators are singletons that the component's start initializes: tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace torneTec.Veos.Components.ValidationController.Tests
+{
+    /// <summary>
+    /// Does the host's part: starts the component and builds small models.
+    /// </summary>
+    internal static class Host
+    {
+        internal static IValidationController Start(CryptographyServiceAccessor cryptographyServiceAccessor = null)
+        {
+            var component = new ValidationControllerComponent
+            {
+                RpApplicationCoreServices = new StandInApplicationCoreServices(cryptographyServiceAccessor ?? new CryptographyServiceAccessor()),
+            };
+            component.Start();
+            return component.GetOfferedComponentPart<IValidationController>();
+        }
+
+        internal static string TempFile(string content = "content")
+        {
+            string path = Path.Combine(Path.GetTempPath(), "validation-tests-" + Guid.NewGuid().ToString("N"));
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        /// <summary>
+        /// An application with one application process whose download file exists.
+        /// </summary>
+        internal static ExecutableApplication Application(out ApplicationProcess process)
+        {
+            var application = new ExecutableApplication("App") { FileSystemIdentifier = "App" };
+            process = Process(application, "P1");
+            return application;
+        }
+
+        internal static ApplicationProcess Process(ExecutableApplication application, string name)
+        {
+            var process = new ApplicationProcess(application, name) { FileSystemIdentifier = name, Version = "1.0" };
+            process.TargetSoftware = new TargetSoftware { BaseStepSize = 0.001 };
+            ((ApplicationProcessFileReferences)process.FileReferences).DownloadFile = new FileReference(process, TempFile(), FileType.Application);
+            return process;
+        }
+    }
+}
