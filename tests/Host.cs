@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using torneTec.Veos.Components;
 using torneTec.Veos.Components.ApplicationCoreServices.CryptographyService;
 using torneTec.Veos.Components.ValidationController.Interfaces;
@@ -24,6 +26,19 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             };
             component.Start();
             return component.GetOfferedComponentPart<IValidationController>();
+        }
+
+        /// <summary>
+        /// The results of <paramref name="result"/>'s tree that the rule <paramref name="ruleName"/> gave.
+        /// </summary>
+        internal static IEnumerable<IValidationResult> Rules(IObjectValidationResult result, string ruleName)
+        {
+            return Tree(result).SelectMany(o => o.PropertyResults).Where(r => r.ValidationRuleName == ruleName);
+        }
+
+        internal static IEnumerable<IObjectValidationResult> Tree(IObjectValidationResult result)
+        {
+            return new[] { result }.Concat(result.ChildrenResults.SelectMany(Tree));
         }
 
         internal static string TempFile(string content = "content")

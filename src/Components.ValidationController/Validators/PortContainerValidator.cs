@@ -66,6 +66,23 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             return result;
         }
 
+        public override ObjectValidationResult ValidateChildren(T portContainer, ValidationPhasesEnum phase)
+        {
+            var objectValidationResult = base.ValidateChildren(portContainer, phase);
+
+            foreach (var portGroup in portContainer.PortGroups)
+            {
+                objectValidationResult.AddChildResults(PortContainerValidator<IPortGroup>.Instance.Validate(portGroup, phase));
+            }
+
+            foreach (var port in portContainer.Ports)
+            {
+                objectValidationResult.AddChildResults(SignalContainerValidator<IPort>.Instance.Validate(port, phase));
+            }
+
+            return objectValidationResult;
+        }
+
         public override ObjectValidationResult ValidateProperties(T namedEntity, ValidationPhasesEnum phase)
         {
             var objectValidationResult = base.ValidateProperties(namedEntity, phase);

@@ -18,6 +18,23 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
         #region Methods
 
+        public override ObjectValidationResult ValidateChildren(T signalContainer, ValidationPhasesEnum phase)
+        {
+            var objectValidationResult = base.ValidateChildren(signalContainer, phase);
+
+            foreach (var inSignal in signalContainer.InSignals)
+            {
+                objectValidationResult.AddChildResults(InSignalValidator.Instance.Validate(inSignal, phase));
+            }
+
+            foreach (var outSignal in signalContainer.OutSignals)
+            {
+                objectValidationResult.AddChildResults(OutSignalValidator.Instance.Validate(outSignal, phase));
+            }
+
+            return objectValidationResult;
+        }
+
         public override ObjectValidationResult ValidateProperties(T namedEntity, ValidationPhasesEnum phase)
         {
             var objectValidationResult = base.ValidateProperties(namedEntity, phase);

@@ -43,7 +43,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
             var currentResult = ValidateBusConnectorOrigin(connector);
             result.AddResult(currentResult);
 
-            if (connector.ChannelReference != null)
+            if (connector.ChannelReference.HasValue)
             {
                 currentResult = ValidateProtocol(connector);
                 result.AddResult(currentResult);
@@ -351,7 +351,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
                 return ReturnIsNullError(typeof(IBusChannel)).PropertyResults.FirstOrDefault();
             }
 
-            if (connector.ChannelReference == null || connector.ChannelReference.Value != channel)
+            if (!connector.ChannelReference.HasValue || connector.ChannelReference.Value != channel)
             {
                 return new ValidationResult()
                 {
@@ -389,7 +389,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
                 ValidationRuleName = nameof(this.ValidateNewChannelConnection)
             };
 
-            if (connector.ChannelReference != null)
+            if (connector.ChannelReference.HasValue)
             {
                 result.Level = ValidationResultLevelsEnum.InvalidDefault;
                 result.Reason = string.Format(Resources.HasReferenceConnectorString, ValidationControllerPart.userInterfaceTypeNames[typeof(IBusConnector)]);

@@ -63,7 +63,7 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
                 uniqueNamesResult = ValidateBusConnectorsUniqueHandleId(busConnectorContainer);
                 result.AddResult(uniqueNamesResult);
 
-                uniqueNamesResult = ValidateBusConnectorsUniqueHandleId(busConnectorContainer);
+                uniqueNamesResult = ValidateEthInterfacesHandleId(busConnectorContainer);
                 result.AddResult(uniqueNamesResult);
             }
         }
@@ -83,7 +83,7 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
     {
         var ethStackConnectors = vpu.BusConnectors
             .Where(b => b.Protocol == BusProtocol.Ethernet && b.BusConnectorSettings is IEthStackConnectorSettings)
-            .Cast<IEthStackConnectorSettings>();
+            .Select(b => (IEthStackConnectorSettings)b.BusConnectorSettings);
 
         var ethInterfaces = ethStackConnectors.SelectMany(s => s.NetworkInterfaces).ToArray();
         var vLanInterfaces = ethInterfaces.SelectMany(n => n.VLanInterfaces).ToArray();
@@ -136,7 +136,7 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
             ValidationRuleName = nameof(ValidateBussesAreConnected)
         };
 
-        var nullParameter = vpu.BusConnectors.FirstOrDefault(c => c.ChannelReference == null);
+        var nullParameter = vpu.BusConnectors.FirstOrDefault(c => !c.ChannelReference.HasValue);
 
         if (nullParameter != null)
         {
