@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using torneTec.Veos.Components;
 using torneTec.Veos.Components.ApplicationCoreServices.CryptographyService;
 using torneTec.Veos.Components.ValidationController.Interfaces;
@@ -41,6 +42,27 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             return new[] { result }.Concat(result.ChildrenResults.SelectMany(Tree));
         }
 
+        /// <summary>
+        /// Starts the component with the public key of <paramref name="signingKey"/> for the VPU version "1.0".
+        /// </summary>
+        internal static IValidationController Start(RSA signingKey)
+        {
+            var cryptographyServiceAccessor = new CryptographyServiceAccessor();
+            cryptographyServiceAccessor.SetPublicKey("1.0", signingKey.ExportSubjectPublicKeyInfo());
+            return Start(cryptographyServiceAccessor);
+        }
+
+        internal static Checksum Signature(RSA signingKey, string path)
+        {
+            byte[] signature = signingKey.SignData(File.ReadAllBytes(path), HashAlgorithmName.SHA512, RSASignaturePadding.Pss);
+            return new Checksum { Algorithm = ChecksumAlgorithm.RSASSAPSSwithSHA512, Value = Convert.ToBase64String(signature) };
+        }
+
+        internal static Checksum Sha512(string path)
+        {
+            return new Checksum { Algorithm = ChecksumAlgorithm.SHA512, Value = Convert.ToHexString(SHA512.HashData(File.ReadAllBytes(path))) };
+        }
+
         internal static string TempFile(string content = "content")
         {
             string path = Path.Combine(Path.GetTempPath(), "validation-tests-" + Guid.NewGuid().ToString("N"));
@@ -64,6 +86,16 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             process.TargetSoftware = new TargetSoftware { BaseStepSize = 0.001 };
             ((ApplicationProcessFileReferences)process.FileReferences).DownloadFile = new FileReference(process, TempFile(), FileType.Application);
             return process;
+        }
+
+        internal static OutSignal<T> Out<T>(IPort port, string name, SignalDataType dataType)
+        {
+            return new OutSignal<T>(port, name) { DataType = dataType, Origin = port.Name + "/" + name, ShortElementPath = name };
+        }
+
+        internal static InSignal<T> In<T>(IPort port, string name, SignalDataType dataType)
+        {
+            return new InSignal<T>(port, name) { DataType = dataType, Origin = port.Name + "/" + name, ShortElementPath = name };
         }
     }
 }
