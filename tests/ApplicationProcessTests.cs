@@ -57,6 +57,9 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             signal.NumberOfElements = 200_000_000;
 
             Assert.Equal(ValidationResultLevelsEnum.Warning, Host.Rules(validator.Validate(process), "ValidateSignalMemoryUsage").Single().Level);
+            signal.IsVariableSize = true;
+
+            Assert.Equal(ValidationResultLevelsEnum.Warning, Host.Rules(validator.Validate(process), "ValidateSignalMemoryUsage").Single().Level);
         }
 
         [Fact]

@@ -162,7 +162,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             long signalSize = signal.IsVectorial ? (dataTypeSize * signal.NumberOfElements) : dataTypeSize;
             if (signal.IsVariableSize)
             {
-                signalSize = (signalSize % 0x1000) + 1;
+                signalSize = (signalSize / 0x1000) + 1;
                 signalSize *= 0x1000;
             }
             signalSize *= 2;
