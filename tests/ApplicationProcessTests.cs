@@ -25,6 +25,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
         {
             var validator = Host.Start().GetApplicationProcessValidator();
             Host.Application(out var process);
+            Assert.Equal(ValidationResultLevelsEnum.OK, Host.Rules(validator.Validate(process, ValidationPhasesEnum.BeforeSimulationStart), "ValidateRttBaseStepSize").Single().Level);
             process.TargetSoftware = new TargetSoftware { BaseStepSize = 0 };
             process.ExperimentConfiguration = new ExperimentationConfiguration
             {

@@ -1,5 +1,7 @@
 // Stand-in for the data model of the tool this component runs in.
 
+using System;
+
 namespace torneTec.Veos.Libraries.DataModel
 {
     /// <summary>
@@ -8,17 +10,19 @@ namespace torneTec.Veos.Libraries.DataModel
     public class SimulationObjectNullable<T> : ISimulationObjectNullable<T>
         where T : class
     {
+        private readonly T value;
+
         public SimulationObjectNullable()
         {
         }
 
         public SimulationObjectNullable(T value)
         {
-            Value = value;
+            this.value = value;
         }
 
-        public bool HasValue => Value != null;
+        public bool HasValue => value != null;
 
-        public T Value { get; }
+        public T Value => value ?? throw new InvalidOperationException("The reference holds no object.");
     }
 }

@@ -106,7 +106,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             }
 
             validationResult.Level = ValidationResultLevelsEnum.Info;
-            validationResult.Reason = string.Format(Properties.Resources.ValidRttBaseStepSizeString, rttService.Value, bse);
+            validationResult.Reason = string.Format(Properties.Resources.ValidRttBaseStepSizeString, rttService.HasValue ? rttService.Value.RttBaseStepSize.ToString(System.Globalization.CultureInfo.InvariantCulture) : "null", bse);
             return validationResult;
         }
 
