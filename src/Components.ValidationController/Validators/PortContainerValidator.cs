@@ -150,14 +150,14 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
         private IValidationResult ValidateUniquePortOrigins(T applicationProcess)
         {
-            var signal = applicationProcess.GetInSignalsRecursively().Cast<ISignal>().Concat(applicationProcess.GetOutSignalsRecursively());
-            return CollectionUniquePropertyValidator<ISignal>.Instance.Validate<IApplicationProcess>(signal, (o) => o.Origin, "Origin");
+            var signals = applicationProcess.GetInSignalsRecursively().Cast<ISignal>().Concat(applicationProcess.GetOutSignalsRecursively());
+            return CollectionUniquePropertyValidator<ISignal>.Instance.Validate<IApplicationProcess>(signals, (o) => o.Origin, "Origin");
         }
 
         private IValidationResult ValidateUniqueShortElementPath(T applicationProcess)
         {
-            var signal = applicationProcess.GetInSignalsRecursively().Cast<ISignal>().Concat(applicationProcess.GetOutSignalsRecursively());
-            return CollectionUniquePropertyValidator<ISignal>.Instance.Validate<IApplicationProcess>(signal, (o) => o.ShortElementPath, "ShortElementPath");
+            var signals = applicationProcess.GetInSignalsRecursively().Cast<ISignal>().Concat(applicationProcess.GetOutSignalsRecursively());
+            return CollectionUniquePropertyValidator<ISignal>.Instance.Validate<IApplicationProcess>(signals, (o) => o.ShortElementPath, "ShortElementPath");
         }
 
         private IValidationResult ValidatePortsAreConnected(T applicationProcess)

@@ -16,14 +16,14 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
         #endregion
 
         #region Methods
-        public IValidationResult ValidateOriginNotEmpty(T port)
+        public IValidationResult ValidateOriginNotEmpty(T signal)
         {
-            return ValidateOriginNotEmpty(port, ValidationPhasesEnum.Ignore);
+            return ValidateOriginNotEmpty(signal, ValidationPhasesEnum.Ignore);
         }
 
-        public IValidationResult ValidateShortElementPathNotEmpty(T port)
+        public IValidationResult ValidateShortElementPathNotEmpty(T signal)
         {
-            return ValidateShortElementPathNotEmpty(port, ValidationPhasesEnum.Ignore);
+            return ValidateShortElementPathNotEmpty(signal, ValidationPhasesEnum.Ignore);
         }
 
         public override ObjectValidationResult ValidateProperties(T namedEntity, ValidationPhasesEnum phase)
@@ -39,9 +39,9 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             return objectValidationResult;
         }
 
-        public IValidationResult ValidateOriginNotEmpty(T port, ValidationPhasesEnum phase)
+        public IValidationResult ValidateOriginNotEmpty(T signal, ValidationPhasesEnum phase)
         {
-            if (port == null)
+            if (signal == null)
             {
                 return ReturnIsNullError().PropertyResults.FirstOrDefault();
             }
@@ -51,10 +51,10 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
                                  ValidationRuleName = ValidationControllerPart.userInterfaceTypeNames[typeof(T)] + ".OriginNotEmpty"
                              };
 
-            if (!string.IsNullOrEmpty(port.Origin))
+            if (!string.IsNullOrEmpty(signal.Origin))
             {
                 result.Level = ValidationResultLevelsEnum.Info;
-                result.Reason = string.Format(Resources.ValidOriginString, port.Origin);
+                result.Reason = string.Format(Resources.ValidOriginString, signal.Origin);
             }
             else
             {
@@ -65,9 +65,9 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             return result;
         }
 
-        public IValidationResult ValidateShortElementPathNotEmpty(T port, ValidationPhasesEnum phase)
+        public IValidationResult ValidateShortElementPathNotEmpty(T signal, ValidationPhasesEnum phase)
         {
-            if (port == null)
+            if (signal == null)
             {
                 return ReturnIsNullError().PropertyResults.FirstOrDefault();
             }
@@ -76,10 +76,10 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
                              {
                                  ValidationRuleName = ValidationControllerPart.userInterfaceTypeNames[typeof(T)] + ".ShortElementPathNotEmpty"
                              };
-            if (port.ShortElementPath != null)
+            if (signal.ShortElementPath != null)
             {
                 result.Level = ValidationResultLevelsEnum.Info;
-                result.Reason = string.Format(Resources.ValidShortElementPathString, port.ShortElementPath);
+                result.Reason = string.Format(Resources.ValidShortElementPathString, signal.ShortElementPath);
             }
             else
             {

@@ -18,9 +18,9 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         /// <summary>
         /// Always full validation.
         /// </summary>
-        public IObjectValidationResult ValidateChildren(T signal)
+        public IObjectValidationResult ValidateChildren(T simulationObject)
         {
-            return this.ValidateChildren(signal, ValidationPhasesEnum.Both);
+            return this.ValidateChildren(simulationObject, ValidationPhasesEnum.Both);
         }
 
         /// <summary>
@@ -112,12 +112,12 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         }
 
         /// <summary>
-        /// Validates the children of the given <paramref name="signal"/>.
+        /// Validates the children of the given <paramref name="simulationObject"/>.
         /// </summary>
-        /// <param name="signal">Object with children.</param>
+        /// <param name="simulationObject">Object with children.</param>
         /// <param name="phase">Validation phase.</param>
         /// <returns>Validation result.</returns>
-        public abstract ObjectValidationResult ValidateChildren(T signal, ValidationPhasesEnum phase);
+        public abstract ObjectValidationResult ValidateChildren(T simulationObject, ValidationPhasesEnum phase);
 
         /// <summary>
         /// Validates the Properties of the given <paramref name="simulationObject"/>.

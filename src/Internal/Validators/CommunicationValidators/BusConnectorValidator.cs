@@ -17,9 +17,9 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
 
         internal static BusConnectorValidator Instance = new BusConnectorValidator();
 
-        public override ObjectValidationResult ValidateChildren(IBusConnector signal, ValidationPhasesEnum phase)
+        public override ObjectValidationResult ValidateChildren(IBusConnector connector, ValidationPhasesEnum phase)
         {
-            if (signal == null)
+            if (connector == null)
             {
                 return (ObjectValidationResult)ReturnIsNullError();
             }
@@ -28,8 +28,8 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
 
             result = new ObjectValidationResult()
             {
-                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(signal, typeof(IBusConnector)),
-                Id = ((ISimulationEntity)signal).Id.ToString()
+                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(connector, typeof(IBusConnector)),
+                Id = ((ISimulationEntity)connector).Id.ToString()
             };
 
             return result;

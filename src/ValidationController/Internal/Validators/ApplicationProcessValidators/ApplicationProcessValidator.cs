@@ -101,13 +101,13 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             return result;
         }
 
-        private IValidationResult ValidateInitValueConfiguration(IApplicationProcess portContainer)
+        private IValidationResult ValidateInitValueConfiguration(IApplicationProcess applicationProcess)
         {
             var validationResult = new ValidationResult { Level = ValidationResultLevelsEnum.Valid, ValidationRuleName = "ValidateInitValueConfiguration" };
             // check if usage of initial values configured in VEOS can be disabled (FMUs only)
-            if (portContainer.ApplicationProcessKind == ApplicationProcessKind.FMU)
+            if (applicationProcess.ApplicationProcessKind == ApplicationProcessKind.FMU)
             {
-                if (portContainer.RuntimeConfiguration.HasValue  && portContainer.RuntimeConfiguration.Value.UseInitialValuesConfiguredInVeos == false)
+                if (applicationProcess.RuntimeConfiguration.HasValue  && applicationProcess.RuntimeConfiguration.Value.UseInitialValuesConfiguredInVeos == false)
                 {
                     validationResult.Level = ValidationResultLevelsEnum.NotValid;
                     validationResult.Reason = "The usage of initial values configured in VEOS cannot be disabled for FMUs.";

@@ -146,13 +146,13 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
             return validationResult;
         }
 
-        public override ObjectValidationResult ValidateChildren(ISignalConnection signal,
+        public override ObjectValidationResult ValidateChildren(ISignalConnection signalConnection,
             ValidationPhasesEnum phase)
         {
             var result = new ObjectValidationResult
             {
                 ValidatedObjectUiName = "SignalConnection",
-                Id = signal.Id.ToString()
+                Id = signalConnection.Id.ToString()
 
             };
             return result;

@@ -18,20 +18,20 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
         {
         }
 
-        public override ObjectValidationResult ValidateChildren(IBusCluster signal, ValidationPhasesEnum phase)
+        public override ObjectValidationResult ValidateChildren(IBusCluster busCluster, ValidationPhasesEnum phase)
         {
-            if (signal is null)
+            if (busCluster is null)
             {
                 return ReturnIsNullError();
             }
 
             ObjectValidationResult result = new ObjectValidationResult
             {
-                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(signal, typeof(IBusCluster)),
-                Id = signal.Id.ToString()
+                ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(busCluster, typeof(IBusCluster)),
+                Id = busCluster.Id.ToString()
             };
 
-            foreach (IBusChannel channel in signal.Channels)
+            foreach (IBusChannel channel in busCluster.Channels)
             {
                 var childResult = BusChannelValidator.Instance.Validate(channel, phase);
                 result.AddChildResults(childResult);

@@ -31,10 +31,10 @@ namespace
             cryptoAccessor = applicationCoreServices.ApplicationServices.CryptographyServiceAccessor;
         }
 
-        public override ObjectValidationResult ValidateChildren(IApplicationProcessFileReferences signal,
+        public override ObjectValidationResult ValidateChildren(IApplicationProcessFileReferences fileReferences,
             ValidationPhasesEnum phase)
         {
-            if (signal == null)
+            if (fileReferences == null)
             {
                 return ReturnIsNullError();
             }
@@ -42,9 +42,9 @@ namespace
             return new ObjectValidationResult()
             {
                 ValidatedObjectUiName =
-                    ValidationControllerPart.GetValidatedObjectUiName(signal.Parent,
+                    ValidationControllerPart.GetValidatedObjectUiName(fileReferences.Parent,
                         typeof(IApplicationProcess)) + ".FileReferences",
-                Id = signal.Parent.Id.ToString()
+                Id = fileReferences.Parent.Id.ToString()
             };
         }
 

@@ -21,18 +21,18 @@ internal class BusChannelValidator : NamedEntityValidator<IBusChannel>, IBusChan
     {
     }
 
-    public override ObjectValidationResult ValidateChildren(IBusChannel signal,
+    public override ObjectValidationResult ValidateChildren(IBusChannel busChannel,
         ValidationPhasesEnum phase)
     {
-        if (signal == null)
+        if (busChannel == null)
         {
             return ReturnIsNullError();
         }
 
         var result = new ObjectValidationResult
         {
-            ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(signal, typeof(IBusChannel)),
-            Id = signal.Id.ToString(),
+            ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(busChannel, typeof(IBusChannel)),
+            Id = busChannel.Id.ToString(),
         };
 
         return result;
