@@ -68,7 +68,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         /// <returns>An IObjectValidationResult containing a null reference error.</returns>
         protected ObjectValidationResult ReturnIsNullError()
         {
-            ObjectValidationResult entAdp = new ObjectValidationResult
+            ObjectValidationResult result = new ObjectValidationResult
             {
                 ValidatedObjectUiName = typeof(T).Name,
                 Id = "null",
@@ -81,9 +81,9 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
                 Reason = string.Format(Resources.NullReferenceDetectedString, ValidationControllerPart.userInterfaceTypeNames[typeof(T)]),
             };
 
-            entAdp.AddResult(validation);
+            result.AddResult(validation);
 
-            return entAdp;
+            return result;
         }
 
         /// <summary>
@@ -91,11 +91,11 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         /// in a <see cref="CollectionValidator{TI,T}"/>.
         /// </summary>
         /// <returns>An IObjectValidationResult containing a null reference error.</returns>
-        protected IObjectValidationResult ReturnIsNullError(Type tt)
+        protected IObjectValidationResult ReturnIsNullError(Type type)
         {
-            ObjectValidationResult entAdp = new ObjectValidationResult
+            ObjectValidationResult result = new ObjectValidationResult
             {
-                ValidatedObjectUiName = tt.Name,
+                ValidatedObjectUiName = type.Name,
                 Id = "null",
             };
 
@@ -103,12 +103,12 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
             {
                 Level = ValidationResultLevelsEnum.Error,
                 ValidationRuleName = "NotNull",
-                Reason = string.Format(Resources.NullReferenceDetectedString, ValidationControllerPart.userInterfaceTypeNames[tt]),
+                Reason = string.Format(Resources.NullReferenceDetectedString, ValidationControllerPart.userInterfaceTypeNames[type]),
             };
 
-            entAdp.AddResult(validation);
+            result.AddResult(validation);
 
-            return entAdp;
+            return result;
         }
 
         /// <summary>

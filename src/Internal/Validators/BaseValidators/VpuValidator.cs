@@ -18,13 +18,13 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Base
         /// <inheritdoc/>
         public override ObjectValidationResult ValidateChildren(T vpu, ValidationPhasesEnum phase)
         {
-            ObjectValidationResult entAdp = new ObjectValidationResult
+            ObjectValidationResult result = new ObjectValidationResult
             {
                 ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(vpu, typeof(T)),
                 Id = vpu.Id.ToString(),
             };
 
-            return entAdp;
+            return result;
         }
 
         /// <inheritdoc/>

@@ -344,8 +344,8 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
                 Id = executableApplication.Id.ToString()
             };
 
-            var wrapper = ValidateCommunicationPackagesUniqueNames(executableApplication);
-            result.AddResult(wrapper);
+            var validationResult = ValidateCommunicationPackagesUniqueNames(executableApplication);
+            result.AddResult(validationResult);
 
             return result;
         }

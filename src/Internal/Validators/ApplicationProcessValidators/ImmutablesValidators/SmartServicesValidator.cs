@@ -47,7 +47,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
         internal ObjectValidationResult ValidateGlobalProperties(IApplicationProcess applicationProcess, ValidationPhasesEnum phase)
         {
-            var validationLevel = new ObjectValidationResult
+            var globalValidationResult = new ObjectValidationResult
             {
                 Id = applicationProcess.Parent.ToString(),
                 ValidatedObjectUiName = nameof(ISmartService)
@@ -57,24 +57,24 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             {
                 if (!applicationProcess.IsReadOnly)
                 {
-                    IValidationResult rttValidationResult = ValidateRealTimeTesting(applicationProcess);
-                    validationLevel.AddResult(rttValidationResult);
+                    IValidationResult validationResult = ValidateRealTimeTesting(applicationProcess);
+                    globalValidationResult.AddResult(validationResult);
 
-                    rttValidationResult = ValidateRttBaseStepSize(applicationProcess);
-                    validationLevel.AddResult(rttValidationResult);
+                    validationResult = ValidateRttBaseStepSize(applicationProcess);
+                    globalValidationResult.AddResult(validationResult);
 
-                    rttValidationResult = ValidateBypassService(applicationProcess);
-                    validationLevel.AddResult(rttValidationResult);
+                    validationResult = ValidateBypassService(applicationProcess);
+                    globalValidationResult.AddResult(validationResult);
 
-                    rttValidationResult = ValidateXcpPort(applicationProcess);
-                    validationLevel.AddResult(rttValidationResult);
+                    validationResult = ValidateXcpPort(applicationProcess);
+                    globalValidationResult.AddResult(validationResult);
                    
-                    rttValidationResult = ValidateXcpUdpPort(applicationProcess);
-                    validationLevel.AddResult(rttValidationResult);
+                    validationResult = ValidateXcpUdpPort(applicationProcess);
+                    globalValidationResult.AddResult(validationResult);
                 }
             }
 
-            return validationLevel;
+            return globalValidationResult;
         }
 
         private IValidationResult ValidateRttBaseStepSize(IApplicationProcess applicationProcess)
@@ -85,28 +85,28 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             };
 
             var rttService = applicationProcess.ExperimentConfiguration.RttService;
-            var bse = applicationProcess.TargetSoftware.BaseStepSize;
-            if (bse <= 0 || double.IsNaN(bse) || double.IsInfinity(bse))
+            var baseStepSize = applicationProcess.TargetSoftware.BaseStepSize;
+            if (baseStepSize <= 0 || double.IsNaN(baseStepSize) || double.IsInfinity(baseStepSize))
             {
                 validationResult.Level = ValidationResultLevelsEnum.Error;
-                validationResult.Reason = string.Format(Properties.Resources.ValueMustBePositiveString, bse, "BaseStepSize");
+                validationResult.Reason = string.Format(Properties.Resources.ValueMustBePositiveString, baseStepSize, "BaseStepSize");
                 return validationResult;
             }
 
-            if (bse > 0 && rttService.HasValue)
+            if (baseStepSize > 0 && rttService.HasValue)
             {
-                var rtt = rttService.Value.RttBaseStepSize;
-                var validationAssert = rtt < double.Epsilon || rtt / bse < 1.0 || rtt % bse / Math.Abs(rtt - bse) > 1.0;
-                if (validationAssert)
+                var rttBaseStepSize = rttService.Value.RttBaseStepSize;
+                var invalid = rttBaseStepSize < double.Epsilon || rttBaseStepSize / baseStepSize < 1.0 || rttBaseStepSize % baseStepSize / Math.Abs(rttBaseStepSize - baseStepSize) > 1.0;
+                if (invalid)
                 {
                     validationResult.Level = ValidationResultLevelsEnum.Error;
-                    validationResult.Reason = string.Format(Properties.Resources.InvalidRttBaseStepSizeString, rttService.HasValue ? rttService.Value.RttBaseStepSize.ToString(System.Globalization.CultureInfo.InvariantCulture) : "null", bse);
+                    validationResult.Reason = string.Format(Properties.Resources.InvalidRttBaseStepSizeString, rttService.HasValue ? rttService.Value.RttBaseStepSize.ToString(System.Globalization.CultureInfo.InvariantCulture) : "null", baseStepSize);
                     return validationResult;
                 }
             }
 
             validationResult.Level = ValidationResultLevelsEnum.Info;
-            validationResult.Reason = string.Format(Properties.Resources.ValidRttBaseStepSizeString, rttService.HasValue ? rttService.Value.RttBaseStepSize.ToString(System.Globalization.CultureInfo.InvariantCulture) : "null", bse);
+            validationResult.Reason = string.Format(Properties.Resources.ValidRttBaseStepSizeString, rttService.HasValue ? rttService.Value.RttBaseStepSize.ToString(System.Globalization.CultureInfo.InvariantCulture) : "null", baseStepSize);
             return validationResult;
         }
 

@@ -39,8 +39,8 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
         };
       }
 
-      var OptimisationMemorySize = (ulong)GetMemorySize(inSignal) * inSignal.NumberOfElements;
-      if (OptimisationMemorySize > 2147483648ul)
+      var memorySize = (ulong)GetMemorySize(inSignal) * inSignal.NumberOfElements;
+      if (memorySize > 2147483648ul)
       {
         return new ValidationResult()
         {
@@ -120,8 +120,8 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
         };
       }
 
-      var MemoryUsageSum = (ulong)GetMemorySize(inSignal) * inSignal.NumberOfElements;
-      if (MemoryUsageSum > 2147483648ul)
+      var memorySize = (ulong)GetMemorySize(inSignal) * inSignal.NumberOfElements;
+      if (memorySize > 2147483648ul)
       {
         return new ValidationResult()
         {
@@ -149,12 +149,12 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
       };
       var failText = Resources.InitialValuesInvalid;
 
-      foreach (var iv in initialValues)
+      foreach (var initialValue in initialValues)
       {
         switch (inSignal.DataType)
         {
           case SignalDataType.boolean:
-            var valueTrim = iv.Trim();
+            var valueTrim = initialValue.Trim();
             if (!string.Equals(valueTrim, "0")
               && !string.Equals(valueTrim, "1")
               && !string.Equals(valueTrim, "True", StringComparison.InvariantCultureIgnoreCase)
@@ -162,91 +162,91 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
                )
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
 
 
           case SignalDataType.@sbyte:
-            if (!sbyte.TryParse(iv, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
+            if (!sbyte.TryParse(initialValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
 
           case SignalDataType.sword:
-            if (!short.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!short.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.sdword:
-            if (!int.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!int.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.sqword:
-            if (!long.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!long.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.@byte:
           case SignalDataType.@bool:
-            if (!byte.TryParse(iv, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
+            if (!byte.TryParse(initialValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.uword:
-            if (!ushort.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!ushort.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.udword:
-            if (!uint.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!uint.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.uqword:
-            if (!ulong.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
+            if (!ulong.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.float32:
-            if (!float.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out _))
+            if (!float.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;
           case SignalDataType.float64:
-            if (!double.TryParse(iv, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out _))
+            if (!double.TryParse(initialValue, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out _))
             {
               result.Level = ValidationResultLevelsEnum.Error;
-              result.Reason = string.Format(failText, inSignal.DataType, iv);
+              result.Reason = string.Format(failText, inSignal.DataType, initialValue);
               return result;
             }
             break;

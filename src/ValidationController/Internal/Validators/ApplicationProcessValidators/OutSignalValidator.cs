@@ -23,8 +23,8 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
     private IValidationResult ValidateNumberOfElements(IOutSignal outSignal, ValidationPhasesEnum phase)
     {
-      var OptimisationMemorySize = (ulong)GetMemorySize(outSignal) * outSignal.NumberOfElements;
-      if (OptimisationMemorySize > 2147483648ul)
+      var memorySize = (ulong)GetMemorySize(outSignal) * outSignal.NumberOfElements;
+      if (memorySize > 2147483648ul)
       {
         return new ValidationResult()
         {

@@ -60,23 +60,23 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Targ
 
             if (phase == ValidationPhasesEnum.Export)
             {
-                var hostTargetNotSupportedResult = new ValidationResult
+                var adaptiveVecusNotSupportedResult = new ValidationResult
                 {
                     ValidationRuleName = "AdaptiveVecusNotSupported",
                     Level = ValidationResultLevelsEnum.Error,
                     Reason = Resources.AdaptiveVecusSimulationNotSupported,
                 };
-                result.AddResult(hostTargetNotSupportedResult);
+                result.AddResult(adaptiveVecusNotSupportedResult);
             }
             else
             {
-                var targetMachinRealtimeNotsupportedResult = new ValidationResult
+                var adaptiveVecusNotSupportedResult = new ValidationResult
                 {
                     ValidationRuleName = "AdaptiveVecusNotSupported",
                     Level = ValidationResultLevelsEnum.Warning,
                     Reason = Resources.AdaptiveVecusSimulationNotSupported,
                 };
-                result.AddResult(targetMachinRealtimeNotsupportedResult);
+                result.AddResult(adaptiveVecusNotSupportedResult);
             }
 
             return result;
@@ -89,14 +89,14 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Targ
                 ValidationRuleName = "ValidateAllConnectorsEthernet",
             };
 
-            var firstNoneTsBusConnector = targetMachine.BusConnectors.FirstOrDefault(c => c.Protocol != BusProtocol.Ethernet);
-            if (firstNoneTsBusConnector != null)
+            var firstNonEthernetBusConnector = targetMachine.BusConnectors.FirstOrDefault(c => c.Protocol != BusProtocol.Ethernet);
+            if (firstNonEthernetBusConnector != null)
             {
                 validationResult.Level = ValidationResultLevelsEnum.Error;
                 validationResult.Reason = string.Format(
                     Properties.Resources.InvalidTmBusConnectorString,
                     targetMachine.Name,
-                    firstNoneTsBusConnector.Name);
+                    firstNonEthernetBusConnector.Name);
             }
             else
             {

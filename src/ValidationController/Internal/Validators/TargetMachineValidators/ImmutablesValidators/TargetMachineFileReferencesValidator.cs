@@ -71,11 +71,11 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Targ
             };
 
             // validate Machine Application Files
-            foreach (IFileReference mf in fileReferences.MachineApplicationFiles)
+            foreach (IFileReference machineApplicationFile in fileReferences.MachineApplicationFiles)
             {
-                var validatationResult = (ValidationResult)FileReferencesValidator.Instance.ValidateFileReferenceTypeAndChecksum(mf, phase, FileType.MachineApplication);
-                validatationResult.ValidationRuleName = validatationResult.ValidationRuleName + ".machineApplicationFile";
-                result.AddResult(validatationResult);
+                var validationResult = (ValidationResult)FileReferencesValidator.Instance.ValidateFileReferenceTypeAndChecksum(machineApplicationFile, phase, FileType.MachineApplication);
+                validationResult.ValidationRuleName = validationResult.ValidationRuleName + ".machineApplicationFile";
+                result.AddResult(validationResult);
             }
 
             return result;

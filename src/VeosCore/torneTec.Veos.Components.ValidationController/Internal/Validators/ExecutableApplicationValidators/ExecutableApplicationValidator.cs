@@ -341,15 +341,15 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
         internal string GetNextAvailableName(string baseName, IEnumerable<INamedSimulationEntity> namedSimulationEntities)
         {
             int number = 0;
-            string tempClusterName;
+            string availableName;
             var entities = namedSimulationEntities as INamedSimulationEntity[] ?? namedSimulationEntities.ToArray();
 
             do
             {
-                tempClusterName = baseName + ++number;
-            } while (entities.Any(e => e.Name == tempClusterName));
+                availableName = baseName + ++number;
+            } while (entities.Any(e => e.Name == availableName));
 
-            return tempClusterName;
+            return availableName;
         }
 
         public string GetNextAutoClusterName(IExecutableApplication executableApplication, BusProtocol protocol)

@@ -136,33 +136,33 @@ namespace
             {
                 if (fileReferences.VariableDescriptions.Count != 0)
                 {
-                    var hasmap = fileReferences.VariableDescriptions.Any(f => f.FileType == FileType.MapFile);
-                    var hassdf = fileReferences.VariableDescriptions.Any(f => f.FileType == FileType.DataDictionary);
+                    var hasMap = fileReferences.VariableDescriptions.Any(f => f.FileType == FileType.MapFile);
+                    var hasSdf = fileReferences.VariableDescriptions.Any(f => f.FileType == FileType.DataDictionary);
                     var hasTrcdef = fileReferences.VariableDescriptions.Any(f => f.FileType == FileType.TraceDefinition);
-                    var validationRule = new ValidationResult
+                    var validationResult = new ValidationResult
                     {
                         ValidationRuleName = nameof(ValidateTraceFile),
                         Reason = Resources.TraceMapCompatibleString,
                         Level = ValidationResultLevelsEnum.Success
                     };
                     
-                    if (hassdf && !hasTrcdef)
+                    if (hasSdf && !hasTrcdef)
                     {
-                        validationRule.Reason =
+                        validationResult.Reason =
                             string.Format(Resources.TraceNoMapString,
                                 fileReferences.Parent.Name);
-                        validationRule.Level = ValidationResultLevelsEnum.Warning;
+                        validationResult.Level = ValidationResultLevelsEnum.Warning;
                     }
 
-                    if (hasmap & hasTrcdef)
+                    if (hasMap & hasTrcdef)
                     {
-                        validationRule.Reason =
+                        validationResult.Reason =
                             string.Format(Resources.MapNoTraceString,
                                 fileReferences.Parent.Name);
-                        validationRule.Level = ValidationResultLevelsEnum.Warning;
+                        validationResult.Level = ValidationResultLevelsEnum.Warning;
                     }
 
-                    result.AddResult(validationRule);
+                    result.AddResult(validationResult);
                 }
             }
 
@@ -206,11 +206,11 @@ namespace
 
             foreach (var fileReference in fileReferences.XilApiMappingFiles)
             {
-                var xilapiMappingFileResult =
+                var xilApiMappingFileResult =
                     (ValidationResult) ValidateFileReferenceTypeAndChecksum(fileReference, phase,
                         FileType.XilApiMappings);
-                xilapiMappingFileResult.ValidationRuleName += ".XilApiMappingFile";
-                result.AddResult(xilapiMappingFileResult);
+                xilApiMappingFileResult.ValidationRuleName += ".XilApiMappingFile";
+                result.AddResult(xilApiMappingFileResult);
             }
 
             return result;
@@ -323,11 +323,11 @@ namespace
                             return result;
                         }
 
-                        byte[] signaturbits = Convert.FromBase64String(fileReference.Checksum.Value);
+                        byte[] signatureBytes = Convert.FromBase64String(fileReference.Checksum.Value);
                         using (FileStream fileStream = File.OpenRead(fileReference.FullName))
                         {
                             if (!cryptoAccessor.GetBinaryCryptographyService(vpuVersion)
-                                               .VerifySignature(fileStream, signaturbits))
+                                               .VerifySignature(fileStream, signatureBytes))
                             {
                                 result.Level = ValidationResultLevelsEnum.Error;
                                 result.Reason = string.Format(Resources.InvalidFileChecksumString, fileReference.Name);

@@ -30,8 +30,8 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
 
         foreach (var connector in busConnectorContainer.BusConnectors)
         {
-            var connectorValidator = BusConnectorValidator.Instance.Validate(connector, phase);
-            result.AddChildResults(connectorValidator);
+            var connectorResult = BusConnectorValidator.Instance.Validate(connector, phase);
+            result.AddChildResults(connectorResult);
         }
 
         return result;
@@ -49,22 +49,22 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
 
         if (phase != ValidationPhasesEnum.StoreModel)
         {
-            var uniqueNamesResult = ValidateBussesAreConnected(busConnectorContainer);
-            result.AddResult(uniqueNamesResult);
+            var validationResult = ValidateBussesAreConnected(busConnectorContainer);
+            result.AddResult(validationResult);
         }
 
         if (phase == ValidationPhasesEnum.Configure || phase == ValidationPhasesEnum.StoreModel)
         {
             if (busConnectorContainer.IsReadOnly == false)
             {
-                var uniqueNamesResult = ValidateBusConnectorUniqueNames(busConnectorContainer);
-                result.AddResult(uniqueNamesResult);
+                var validationResult = ValidateBusConnectorUniqueNames(busConnectorContainer);
+                result.AddResult(validationResult);
 
-                uniqueNamesResult = ValidateBusConnectorsUniqueHandleId(busConnectorContainer);
-                result.AddResult(uniqueNamesResult);
+                validationResult = ValidateBusConnectorsUniqueHandleId(busConnectorContainer);
+                result.AddResult(validationResult);
 
-                uniqueNamesResult = ValidateEthInterfacesHandleId(busConnectorContainer);
-                result.AddResult(uniqueNamesResult);
+                validationResult = ValidateEthInterfacesHandleId(busConnectorContainer);
+                result.AddResult(validationResult);
             }
         }
 
@@ -136,12 +136,12 @@ internal class BusConnectorContainerValidator<T> : NamedEntityValidator<T>
             ValidationRuleName = nameof(ValidateBussesAreConnected)
         };
 
-        var nullParameter = vpu.BusConnectors.FirstOrDefault(c => !c.ChannelReference.HasValue);
+        var unconnectedConnector = vpu.BusConnectors.FirstOrDefault(c => !c.ChannelReference.HasValue);
 
-        if (nullParameter != null)
+        if (unconnectedConnector != null)
         {
             result.Level = ValidationResultLevelsEnum.Error;
-            result.Reason = string.Format(Resources.BusConnectorsAreNotConnected, nullParameter.Name);
+            result.Reason = string.Format(Resources.BusConnectorsAreNotConnected, unconnectedConnector.Name);
         }
         else
         {

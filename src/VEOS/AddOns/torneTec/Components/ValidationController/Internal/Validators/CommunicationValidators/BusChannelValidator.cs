@@ -50,11 +50,11 @@ internal class BusChannelValidator : NamedEntityValidator<IBusChannel>, IBusChan
             result.AddResult(linResult);
         }
 
-        var sameDefaultBaudesIteRateResult = ValidateSameDefaultBaudRate(busChannel, phase);
-        result.AddResult(sameDefaultBaudesIteRateResult);
+        var sameDefaultBaudRateResult = ValidateSameDefaultBaudRate(busChannel, phase);
+        result.AddResult(sameDefaultBaudRateResult);
 
-        var sameConnectorsResult = ValidateBusConnectorsNotEmpty(busChannel);
-        result.AddResult(sameConnectorsResult);
+        var busConnectorsNotEmptyResult = ValidateBusConnectorsNotEmpty(busChannel);
+        result.AddResult(busConnectorsNotEmptyResult);
 
         return result;
     }
@@ -172,13 +172,13 @@ internal class BusChannelValidator : NamedEntityValidator<IBusChannel>, IBusChan
     }
 
     internal static ulong? TryGetDifferentBaudRate(
-        IBusChannel busChannel, ulong baudrate)
+        IBusChannel busChannel, ulong referenceBaudRate)
     {
         ulong? different = null;
         foreach (var connector in busChannel.ConnectorReferences)
         {
             var baudRate = connector.BusConnectorSettings.DefaultBaudRate;
-            if (baudRate != baudrate)
+            if (baudRate != referenceBaudRate)
             {
                 different = baudRate;
                 break;
