@@ -21,18 +21,14 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
         {
             if (connector == null)
             {
-                return (ObjectValidationResult)ReturnIsNullError();
+                return ReturnIsNullError();
             }
 
-            ObjectValidationResult result;
-
-            result = new ObjectValidationResult()
+            return new ObjectValidationResult()
             {
                 ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(connector, typeof(IBusConnector)),
-                Id = ((ISimulationEntity)connector).Id.ToString()
+                Id = connector.Id.ToString()
             };
-
-            return result;
         }
 
         /// <inheritdoc />

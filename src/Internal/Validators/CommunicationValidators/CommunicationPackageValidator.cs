@@ -36,7 +36,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
         {
             if (communicationPackage == null)
             {
-                return (ObjectValidationResult)ReturnIsNullError();
+                return ReturnIsNullError();
             }
 
             var result = new ObjectValidationResult
@@ -134,20 +134,16 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
             {
                 if (source?.Parent?.ParentProcess == destination?.Parent?.ParentProcess)
                 {
-                    var validationError = new ValidationResult
+                    return new ValidationResult
                     {
                         Level = ValidationResultLevelsEnum.Error,
                         Reason = Properties.Resources.CommunicationPackageBlockingSelfConnectionNotPossible,
                         ValidationRuleName = "ValidateConsistentNewConnection"
                     };
-
-                    return validationError;
                 }
             }
 
-            var result = (ValidationResult)SignalConnectionValidator.Instance.ValidateConsistentNewConnection(source, destination);
-
-            return result;
+            return SignalConnectionValidator.Instance.ValidateConsistentNewConnection(source, destination);
 
         }
 
@@ -162,20 +158,16 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
             {
                 if (source?.Parent?.ParentProcess == destination?.Parent?.ParentProcess)
                 {
-                    var validationError = new ValidationResult
+                    return new ValidationResult
                     {
                         Level = ValidationResultLevelsEnum.Error,
                         Reason = Properties.Resources.CommunicationPackageBlockingSelfConnectionNotPossible,
                         ValidationRuleName = "ValidateNewConnection"
                     };
-
-                    return validationError;
                 }
             }
 
-            var result = (ValidationResult)SignalConnectionValidator.Instance.ValidateNewConnection(source, destination);
-
-            return result;
+            return SignalConnectionValidator.Instance.ValidateNewConnection(source, destination);
 
         }
 

@@ -119,7 +119,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
             if (applicationProcess.ExperimentConfiguration.RttService.HasValue)
             {
-                var trzDescription = (applicationProcess.FileReferences.VariableDescriptions).FirstOrDefault(f => f.FileType == FileType.TRZ);
+                var trzDescription = applicationProcess.FileReferences.VariableDescriptions.FirstOrDefault(f => f.FileType == FileType.TRZ);
                 if (trzDescription == null)
                 {
                     validationResult.Level = ValidationResultLevelsEnum.Error;
@@ -181,7 +181,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             };
 
             if (applicationProcess.ExperimentConfiguration.XcpService.HasValue && applicationProcess.ExperimentConfiguration.XcpService.Value.UdpPort is not null
-                && (int?)applicationProcess.ExperimentConfiguration.XcpService.Value.UdpPort < MinimumAllowedTcpPort)
+                && applicationProcess.ExperimentConfiguration.XcpService.Value.UdpPort < MinimumAllowedTcpPort)
             {
                 validationResult.Level = ValidationResultLevelsEnum.Error;
                 validationResult.Reason = string.Format(Properties.Resources.InvalidUdpPortValueString, MinimumAllowedTcpPort, applicationProcess.ExperimentConfiguration.XcpService.Value.UdpPort);

@@ -47,7 +47,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
             result.AddResults(busConnectorContainerResult);
 
             //// Check children.
-            var validationResult = FileReferencesValidator.Instance.Validate((applicationProcess).FileReferences, phase);
+            var validationResult = FileReferencesValidator.Instance.Validate(applicationProcess.FileReferences, phase);
             result.AddChildResults(validationResult);
 
             return result;

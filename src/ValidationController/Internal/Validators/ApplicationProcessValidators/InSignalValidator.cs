@@ -93,12 +93,11 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
 
     public IObjectValidationResult ValidateNewInitialValues(IInSignal inSignal, IEnumerable<string> initialValues)
     {
-      ObjectValidationResult objectValidationResult = new ObjectValidationResult()
+      ObjectValidationResult result = new ObjectValidationResult()
       {
         ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(inSignal, typeof(IInSignal)),
         Id = inSignal.Id.ToString(),
       };
-      ObjectValidationResult result = objectValidationResult;
       result.AddResult(ValidateNewInitialValueLength(inSignal, initialValues));
       result.AddResult(ValidateNewInitialValuesDataType(inSignal, initialValues));
       return result;

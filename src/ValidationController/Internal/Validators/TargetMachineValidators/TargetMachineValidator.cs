@@ -121,7 +121,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Targ
             else
             {
                 validationResult.Level = ValidationResultLevelsEnum.Info;
-                validationResult.Reason = String.Format(Properties.Resources.ValidNumberOfCpuCoresString, targetMachine.NumberOfCpuCores); ;
+                validationResult.Reason = String.Format(Properties.Resources.ValidNumberOfCpuCoresString, targetMachine.NumberOfCpuCores);
             }
 
             return validationResult;

@@ -109,8 +109,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
 
         public IValidationResult ValidateNewConnection(IOutSignal source, IInSignal destination)
         {
-            var validationResult = (ValidationResult)ValidateConsistentNewConnection(source, destination);
-            return validationResult;
+            return ValidateConsistentNewConnection(source, destination);
         }
 
         public IValidationResult ValidateDisconnectingConnection(ISignal port1, ISignal port2)

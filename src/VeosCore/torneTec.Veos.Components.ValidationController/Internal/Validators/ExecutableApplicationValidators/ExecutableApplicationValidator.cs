@@ -105,7 +105,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
             if (executableApplication.StandardCommunicationPackage.HasValue == false)
                 validationResult.Reason = "No standard communication package found in the system.";
 
-            else if (executableApplication.StandardCommunicationPackage.Value.Name != torneTec.Veos.Components.ValidationController.Properties.Resources.StandardCommunicationPackageName)
+            else if (executableApplication.StandardCommunicationPackage.Value.Name != Resources.StandardCommunicationPackageName)
             {
                 validationResult.Level = ValidationResultLevelsEnum.Invalid;
                 validationResult.Reason = string.Format(
@@ -143,7 +143,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
                         if (processPorts.TryAdd(xcpService.TcpPort, applicationProcessObj.Name) == false)
                         {
                             validationResult.Level = ValidationResultLevelsEnum.Invalid;
-                            validationResult.Reason = string.Format(torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueTcpPortsViolatedstring
+                            validationResult.Reason = string.Format(Resources.UniqueTcpPortsViolatedstring
                                 , xcpService.TcpPort);
 
                             return validationResult;
@@ -158,7 +158,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
                     if (processPorts.TryAdd(bypassService.BypassServicePort, applicationProcessObj.Name) == false)
                     {
                         validationResult.Level = ValidationResultLevelsEnum.Invalid;
-                        validationResult.Reason = string.Format(torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueTcpPortsViolatedstring
+                        validationResult.Reason = string.Format(Resources.UniqueTcpPortsViolatedstring
                             , bypassService.BypassServicePort);
 
                         return validationResult;
@@ -171,7 +171,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
                 if (processPorts.TryAdd(additionalPort.Value, string.Empty) == false)
                 {
                     validationResult.Level = ValidationResultLevelsEnum.Invalid;
-                    validationResult.Reason = string.Format(torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueTcpPortsPortAlreadyInUseByProcess
+                    validationResult.Reason = string.Format(Resources.UniqueTcpPortsPortAlreadyInUseByProcess
                                                          , additionalPort, processPorts[additionalPort.Value]);
 
                     return validationResult;
@@ -179,7 +179,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
             }
 
             validationResult.Level = ValidationResultLevelsEnum.Valid;
-            validationResult.Reason = torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueTcpPortsString;
+            validationResult.Reason = Resources.UniqueTcpPortsString;
 
             return validationResult;
         }
@@ -209,7 +209,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
                         if (processPorts.TryAdd(udpPort.Value, applicationProcessObj.Name) == false)
                         {
                             validationResult.Level = ValidationResultLevelsEnum.Invalid;
-                            validationResult.Reason = string.Format(torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueUdpPortsViolatedstring
+                            validationResult.Reason = string.Format(Resources.UniqueUdpPortsViolatedstring
                                 , udpPort.Value);
 
                             return validationResult;
@@ -223,7 +223,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
                 if (processPorts.TryAdd(additionalPort.Value, string.Empty) == false)
                 {
                     validationResult.Level = ValidationResultLevelsEnum.Invalid;
-                    validationResult.Reason = string.Format(torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueUdpPortsPortAlreadyInUseByProcess
+                    validationResult.Reason = string.Format(Resources.UniqueUdpPortsPortAlreadyInUseByProcess
                                                          , additionalPort, processPorts[additionalPort.Value]);
 
                     return validationResult;
@@ -231,7 +231,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
             }
 
             validationResult.Level = ValidationResultLevelsEnum.Valid;
-            validationResult.Reason = torneTec.Veos.Components.ValidationController.Properties.Resources.UniqueTcpPortsString;
+            validationResult.Reason = Resources.UniqueTcpPortsString;
 
             return validationResult;
         }
@@ -301,7 +301,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators
         {
             if (executableApplication == null)
             {
-                return (ObjectValidationResult)ReturnIsNullError();
+                return ReturnIsNullError();
             }
             ObjectValidationResult executableApplicationValidationResult = new ObjectValidationResult() { ValidatedObjectUiName = ValidationControllerPart.GetValidatedObjectUiName(executableApplication, typeof(IExecutableApplication)), Id = executableApplication.Id.ToString() };
 

@@ -278,7 +278,7 @@ namespace
         {
             var result = new ValidationResult
             {
-                ValidationRuleName = $"{nameof(ValidateFileReferenceTypeAndChecksum)}",
+                ValidationRuleName = nameof(ValidateFileReferenceTypeAndChecksum),
             };
 
             if (!fileReference.Exists)
@@ -293,7 +293,7 @@ namespace
             if (!isValidType)
             {
                 result.Level = ValidationResultLevelsEnum.Error;
-                var fileTypes = expectedFileTypes.Cast<FileType>().Select(fileType => Enum.GetName(typeof(FileType), fileType)).ToArray();
+                var fileTypes = expectedFileTypes.Select(fileType => Enum.GetName(typeof(FileType), fileType)).ToArray();
                 result.Reason = $"{fileReference.Name}: " + string.Format(Resources.InvalidFileReferenceType,
                                     string.Join(",", fileTypes),
                                     fileReferenceFileType);

@@ -152,7 +152,7 @@ internal class BusChannelValidator : NamedEntityValidator<IBusChannel>, IBusChan
             }
             else if (phase == ValidationPhasesEnum.Configure)
             {
-                var differentBaudRate = TryGetDifferentBaudRate(busChannel, baudRate!.Value);
+                var differentBaudRate = TryGetDifferentBaudRate(busChannel, baudRate.Value);
 
                 if (differentBaudRate != null)
                 {
