@@ -27,7 +27,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
     private IValidationResult ValidateNumberOfElements(IInSignal inSignal, ValidationPhasesEnum phase)
     {
 
-      var maximumNumberOfElements = inSignal.IsVariableSize ? int.MaxValue : 65535;
+      var maximumNumberOfElements = inSignal.IsVariableSize ? int.MaxValue : ushort.MaxValue;
 
       if (inSignal.NumberOfElements > maximumNumberOfElements)
       {
