@@ -15,7 +15,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             var source = Host.Process(application, "P2");
             var sourcePort = new Port(source, "Out");
             var first = new OutSignal<double>(sourcePort, "a") { Origin = "P2/a", ShortElementPath = "a" };
-            var second = new OutSignal<double>(sourcePort, "b") { Origin = "P2/b", ShortElementPath = "b" };
+            var second = new OutSignal<double>(sourcePort, "b") { Origin = "P2/b", ShortElementPath = "" };
             var port = new Port(process, "In");
             var twice = new InSignal<double>(port, "x") { Origin = "P1/x", ShortElementPath = "x1" };
             var noOrigin = new InSignal<double>(port, "x") { Origin = "", ShortElementPath = "x2", AccessIndex = 1 };
@@ -29,6 +29,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             Assert.Equal(ValidationResultLevelsEnum.Warning, Host.Rules(portResult, "ValidateUniqueComminicationPackagePerPort").Single().Level);
             Assert.Equal(ValidationResultLevelsEnum.Error, Host.Rules(portResult, "input signal.OriginNotEmpty").Last().Level);
             Assert.Equal(2, Host.Rules(result, "output signal.OriginNotEmpty").Count());
+            Assert.Equal(ValidationResultLevelsEnum.Error, Host.Rules(result, "output signal.ShortElementPathNotEmpty").Last().Level);
         }
 
         [Fact]
@@ -44,6 +45,10 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             Assert.Equal(ValidationResultLevelsEnum.OK, fits.GlobalLevel);
             Assert.Equal("input signal v", fits.ValidatedObjectUiName);
             Assert.Equal(ValidationResultLevelsEnum.Error, validator.ValidateNewInitialValues(vector, new[] { "1", "2", "3" }).GlobalLevel);
+            var large = Host.In<double>(port, "large", SignalDataType.@double);
+            large.NumberOfElements = 300000000;
+            var tooLarge = validator.ValidateNewInitialValues(large, new[] { "1" }).PropertyResults.Single(r => r.Level == ValidationResultLevelsEnum.Error);
+            Assert.Equal("ValidateNewInitialValues", tooLarge.ValidationRuleName);
 
             var cases = new (InSignal<bool> Signal, string Good, string Bad)[]
             {

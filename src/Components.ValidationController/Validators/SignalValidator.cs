@@ -76,7 +76,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
                              {
                                  ValidationRuleName = ValidationControllerPart.userInterfaceTypeNames[typeof(T)] + ".ShortElementPathNotEmpty"
                              };
-            if (signal.ShortElementPath != null)
+            if (!string.IsNullOrEmpty(signal.ShortElementPath))
             {
                 result.Level = ValidationResultLevelsEnum.Info;
                 result.Reason = string.Format(Resources.ValidShortElementPathString, signal.ShortElementPath);

@@ -124,7 +124,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Appl
       {
         return new ValidationResult()
         {
-          ValidationRuleName = nameof(ValidateNumberOfElements),
+          ValidationRuleName = nameof(ValidateNewInitialValues),
           Level = ValidationResultLevelsEnum.Error,
           Reason = string.Format(Resources.InitialValueDataSizeMaximumExceeded, 2147483648ul, inSignal.NumberOfElements)
         };
