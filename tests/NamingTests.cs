@@ -58,6 +58,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
 
             Assert.Equal(ValidationResultLevelsEnum.OK, validator.ValidateNewName(package, "Fresh").Level);
             Assert.Equal(ValidationResultLevelsEnum.Error, validator.ValidateNewName(package, " Taken ").Level);
+            Assert.Equal(ValidationResultLevelsEnum.Error, validator.ValidateNewName(package, null).Level);
             Assert.Equal(ValidationResultLevelsEnum.Error, validator.ValidateNewName(standard, "Fresh").Level);
             Assert.Equal(ValidationResultLevelsEnum.Error, validator.CanChangeName(standard).Level);
             var notAdded = new CommunicationPackage(null, "Loose");

@@ -100,7 +100,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
                 return result;
             }
 
-            if (communicationPackage.Parent.CommunicationPackages.Any(package => package.Name.Trim() == newName.Trim()))
+            if (communicationPackage.Parent.CommunicationPackages.Any(package => package.Name.Trim() == newName?.Trim()))
             {
                 result.Level = ValidationResultLevelsEnum.Error;
                 result.Reason = string.Format(Properties.Resources.InvalidDuplicatedCommunicationPackageString, newName);
