@@ -78,6 +78,11 @@ namespace torneTec.Veos.Components.ValidationController.Tests
                 Host.Rules(result, "ValidateFileReferenceTypeAndChecksum.VariableDescription").Select(r => r.Level));
             Assert.Equal(ValidationResultLevelsEnum.Error, Host.Rules(result, "ValidateFileReferenceTypeAndChecksum.XilApiMappingFile").Single().Level);
             Assert.Equal(ValidationResultLevelsEnum.OK, Host.Rules(result, "ValidateFileReferenceTypeAndChecksum.machineApplicationFile").Single().Level);
+
+            // A map file needs a trace definition beside it.
+            Assert.Equal(ValidationResultLevelsEnum.Warning, Host.Rules(controller.StartValidation(application, ValidationPhasesEnum.Ready), "ValidateTraceFile").Single().Level);
+            fileReferences.VariableDescriptions.Add(new FileReference(process, Host.TempFile(), FileType.TraceDefinition));
+            Assert.Equal(ValidationResultLevelsEnum.OK, Host.Rules(controller.StartValidation(application, ValidationPhasesEnum.Ready), "ValidateTraceFile").Single().Level);
         }
     }
 }

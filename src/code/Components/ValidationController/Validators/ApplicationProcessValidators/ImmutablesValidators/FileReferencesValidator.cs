@@ -154,7 +154,7 @@ namespace
                         validationResult.Level = ValidationResultLevelsEnum.Warning;
                     }
 
-                    if (hasMap & hasTrcdef)
+                    if (hasMap && !hasTrcdef)
                     {
                         validationResult.Reason =
                             string.Format(Resources.MapNoTraceString,
