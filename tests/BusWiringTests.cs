@@ -28,7 +28,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
             var controller = Host.Start();
             Host.Application(out var process);
             var settings = new EthStackConnectorSettings();
-            settings.NetworkInterfaces.Add(new EthNetworkInterface { HandleId = 7, MacAddress = new byte[6] });
+            settings.NetworkInterfaces.Add(new EthNetworkInterface { HandleId = 7, MacAddress = new byte[6], VLanInterfaces = { new EthVLanInterface { Name = "V", HandleId = 8 } } });
             settings.NetworkInterfaces.Add(new EthNetworkInterface { HandleId = 7, MacAddress = new byte[] { 0, 0, 0, 0, 0, 1 } });
             new BusConnector(process, "ETH1", BusProtocol.ETH, settings) { Origin = "P1/ETH1" };
 
@@ -36,6 +36,7 @@ namespace torneTec.Veos.Components.ValidationController.Tests
 
             var handleIds = Host.Rules(result, "EthStackConnector.CollectionUnique.HandleIds").Single();
             Assert.Equal(ValidationResultLevelsEnum.Warning, handleIds.Level);
+            Assert.Equal(ValidationResultLevelsEnum.Error, Host.Rules(result, "ValidateNumberOfIpConfigurationsForVlan").Single().Level);
         }
 
         private static BusConnector Can(ApplicationProcess process, string name, ulong baudRate, CanBusOperationMode mode = CanBusOperationMode.Classic)

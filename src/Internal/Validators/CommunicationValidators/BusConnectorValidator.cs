@@ -184,7 +184,7 @@ namespace torneTec.Veos.Components.ValidationController.Internal.Validators.Comm
         {
             var validationResult = new ValidationResult
             {
-                ValidationRuleName = nameof(this.ValidateNumberOfEthNetworkInterfaces)
+                ValidationRuleName = nameof(this.ValidateNumberOfIpConfigurationsForVlan)
             };
             if (vLanInterface.IPConfigurations.Any() == false)
             {
